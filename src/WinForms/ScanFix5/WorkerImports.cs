@@ -11,7 +11,7 @@ namespace DorreVik.WinForms.ScanFix5
         /// WorkerLoader places from the embedded resource, or the first native call fails to
         /// resolve its entry point.
         /// </summary>
-        private const String WORKERDLLNAME = "DorreVik.Common.ScanFix5.5.0.62.0.ssm";
+        private const String WORKERDLLNAME = DorreVik.Common.WorkerName.workerDLL;
         /// <summary>
         /// This key is passed unchanged to WorkerLoaderInitialize together with the module and
         /// resource names. It has no other use in this class.
@@ -1152,12 +1152,12 @@ namespace DorreVik.WinForms.ScanFix5
             // interleaving.
             lock (typeof(WorkerImports))
             {
-                //Caller MUST release loaderLoader resource.
-                workerLoader = new WorkerLoader();
                 try
                 {
                     if (!workerDllLoaded)
                     {
+                        //Caller MUST release loaderLoader resource.
+                        workerLoader = new WorkerLoader();
                         workerLoader.WorkerLoaderInitialize
                             (GetWorkerDllName(),
                             WORKERDLLKEY,
@@ -1193,9 +1193,9 @@ namespace DorreVik.WinForms.ScanFix5
             {
 				if (workerDllLoaded)
 				{
-					// Terminate goes through the loader instance kept by the most recent
-					// LoadWorkerDllFromResource call. workerDllLoaded being true means that call
-					// reached WorkerLoaderInitialize, so workerLoader is not null here.
+					// Terminate goes through the loader instance that placed the module: only a
+					// LoadWorkerDllFromResource call that runs the load creates it, and
+					// workerDllLoaded being true means it reached WorkerLoaderInitialize.
 					workerLoader.WorkerLoaderTerminate();
 					// Clearing the flag lets a later load start from scratch instead of assuming
 					// the engine is still mapped.

@@ -1,0 +1,9 @@
+using System.Runtime.InteropServices;
+
+namespace DorreVik.WinForms.ScanFix5
+{
+	[StructLayout(LayoutKind.Sequential)]
+	public class BlankRectangleDetectResults
+	{
+	}
+}
