@@ -45,7 +45,20 @@ namespace DorreVik.WinForms.ScanFix5
 
 		protected ScanFixException(System.Runtime.Serialization.SerializationInfo info,
 			System.Runtime.Serialization.StreamingContext context)
-			: base (info, context) {}
+			: base (info, context)
+		{
+			errorNumber = info.GetInt32("Number");
+		}
+
+		/// <summary>
+		/// Carries Number across a serialization boundary.
+		/// </summary>
+		public override void GetObjectData(System.Runtime.Serialization.SerializationInfo info,
+			System.Runtime.Serialization.StreamingContext context)
+		{
+			base.GetObjectData(info, context);
+			info.AddValue("Number", errorNumber);
+		}
 
 		#endregion
 
