@@ -12,11 +12,29 @@
 
 #define MAX_ENGINES 64
 #define MAX_IMAGES 256
+#define MAX_STEPS 64
 
 enum {
 	ERR_ENGINE = 1, ERR_IMAGE, ERR_ARGUMENT, ERR_UNSUPPORTED_IMAGE, ERR_LICENSE, ERR_MEMORY,
-	ERR_FILE
+	ERR_FILE, ERR_KIND, ERR_STREAM
 };
+
+/* The queue's steps, in the order of SF_Enhancements: the step, and whether its Insert and
+ * Get calls take an options object and its Get...Result call a results object. */
+#define STEPS(X) \
+	X(Deskew, OPTIONS, RESULTS) X(Despeckle, OPTIONS, RESULTS) X(RemoveLines, OPTIONS, RESULTS) \
+	X(Rotate, OPTIONS, NONE) X(Mirror, NONE, NONE) X(Flip, NONE, NONE) X(Negate, NONE, NONE) \
+	X(Dilate, OPTIONS, NONE) X(Erode, OPTIONS, NONE) X(GetRectangle, OPTIONS, NONE) \
+	X(SmoothZoom, NONE, NONE) X(Shear, OPTIONS, NONE) X(DetectBlankPage, OPTIONS, RESULTS) \
+	X(DetectBlankRectangle, OPTIONS, RESULTS) X(CorrectNegativePage, OPTIONS, RESULTS) \
+	X(RemoveBlobs, OPTIONS, RESULTS) X(RemoveDotShading, OPTIONS, RESULTS) \
+	X(RemoveInverseText, OPTIONS, RESULTS) X(Rescale, OPTIONS, NONE) \
+	X(SmoothObjects, OPTIONS, NONE) X(Binarize, OPTIONS, NONE) X(AutoBinarize, NONE, NONE) \
+	X(RemoveBorder, OPTIONS, RESULTS) X(RemoveCombs, OPTIONS, RESULTS) \
+	X(RegisterImage, OPTIONS, RESULTS)
+
+#define STEP_KIND(step, options, results) STEP_##step,
+enum { STEPS(STEP_KIND) STEP_KINDS };
 
 /* ErrorInfo and RGBQUAD as WorkerImports marshals them. */
 typedef struct {
@@ -36,6 +54,8 @@ typedef struct {
 	uint16_t *logFile;
 	DesignRunProc designRun;
 	int designRunData;
+	int steps[MAX_STEPS], stepCount, results[MAX_STEPS], resultCount;
+	uint16_t stream[MAX_STEPS * 3 + 1];
 } Engine;
 
 /* The engine's own copy of an image; resolution is in pixels per metre. */
@@ -414,4 +434,235 @@ int WorkerSetImageYResolution(int id, intptr_t *hdib, float yres, ErrorInfo *e)
 	if (!status)
 		image->yres = yres;
 	return status;
+}
+
+/* Single operations: they check the engine and the image and leave the image as it is. */
+
+static int image_operation(int id, intptr_t *hdib, ErrorInfo *e)
+{
+	Image *image;
+	return check_image(id, *hdib, &image, e);
+}
+
+#define OPERATION(name) \
+	int name(int id, intptr_t *hdib, ErrorInfo *e) \
+	{ \
+		return image_operation(id, hdib, e); \
+	}
+#define OPERATION_WITH_OPTIONS(name) \
+	int name(int id, intptr_t *hdib, void *options, ErrorInfo *e) \
+	{ \
+		return image_operation(id, hdib, e); \
+	}
+#define OPERATION_WITH_RESULTS(name) \
+	int name(int id, intptr_t *hdib, void *options, void *results, ErrorInfo *e) \
+	{ \
+		return image_operation(id, hdib, e); \
+	}
+
+OPERATION_WITH_RESULTS(WorkerDeskew)
+OPERATION_WITH_RESULTS(WorkerDespeckle)
+OPERATION_WITH_RESULTS(WorkerRemoveLines)
+OPERATION(WorkerMirror)
+OPERATION(WorkerFlip)
+OPERATION(WorkerNegate)
+OPERATION_WITH_OPTIONS(WorkerDilate)
+OPERATION_WITH_OPTIONS(WorkerErode)
+OPERATION(WorkerSmoothZoom)
+OPERATION_WITH_RESULTS(WorkerDetectBlankPage)
+OPERATION_WITH_RESULTS(WorkerDetectBlankRectangle)
+OPERATION_WITH_RESULTS(WorkerCorrectNegativePage)
+OPERATION_WITH_RESULTS(WorkerRemoveBlobs)
+OPERATION_WITH_RESULTS(WorkerRemoveDotShading)
+OPERATION_WITH_RESULTS(WorkerRemoveInverseText)
+OPERATION_WITH_RESULTS(WorkerRemoveBorder)
+OPERATION_WITH_RESULTS(WorkerRemoveCombs)
+OPERATION_WITH_RESULTS(WorkerRegisterImage)
+
+int WorkerRotate(int id, intptr_t *hdib, double angle, RGBQUAD *padColor, ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+int WorkerShear(int id, intptr_t *hdib, double degreesClockwise, RGBQUAD *padColor,
+	ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+int WorkerGetRectangle(int id, intptr_t *hdib, int x, int y, int w, int h, int allowPadding,
+	RGBQUAD *padColor, ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+int WorkerScale(int id, intptr_t *hdib, double horizontal, double vertical, ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+int WorkerSmoothObjects(int id, intptr_t *hdib, int amount, ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+int WorkerBinarize(int id, intptr_t *hdib, void *options, int autoBinarize, ErrorInfo *e)
+{
+	return image_operation(id, hdib, e);
+}
+
+/* The enhancement queue of an engine, and the results of its last execution */
+
+static int insert_step(int id, int kind, int index, ErrorInfo *e)
+{
+	Engine *engine;
+	if (check_engine(id, &engine, e))
+		return ERR_ENGINE;
+	if (index < 0 || index > engine->stepCount || engine->stepCount == MAX_STEPS)
+		return fail(e, ERR_ARGUMENT, "No step can be inserted at index %d of %d steps.", index,
+			engine->stepCount);
+	memmove(&engine->steps[index + 1], &engine->steps[index],
+		sizeof(int) * (engine->stepCount - index));
+	engine->steps[index] = kind;
+	engine->stepCount++;
+	return 0;
+}
+
+/* The kind of the step, or of the result, at index. */
+static int find_kind(int id, int index, int result, int *kind, ErrorInfo *e)
+{
+	Engine *engine;
+	if (check_engine(id, &engine, e))
+		return ERR_ENGINE;
+	int count = result ? engine->resultCount : engine->stepCount;
+	if (index < 0 || index >= count)
+		return fail(e, ERR_ARGUMENT, "Index %d is outside the %d %s.", index, count,
+			result ? "results" : "steps");
+	*kind = (result ? engine->results : engine->steps)[index];
+	return 0;
+}
+
+static int check_kind(int id, int kind, int index, int result, ErrorInfo *e)
+{
+	int found = -1;
+	int status = find_kind(id, index, result, &found, e);
+	if (status || found == kind)
+		return status;
+	return fail(e, ERR_KIND, "The %s at index %d is of kind %d, not %d.",
+		result ? "result" : "step", index, found, kind);
+}
+
+#define PARAMETER_OPTIONS void *options,
+#define PARAMETER_RESULTS void *results,
+#define PARAMETER_NONE
+#define QUEUE_CALLS(step, options, results) \
+	int WorkerEnhancementsInsert##step(int id, PARAMETER_##options ErrorInfo *e, int index) \
+	{ \
+		return insert_step(id, STEP_##step, index, e); \
+	} \
+	int WorkerEnhancementsGet##step(int id, PARAMETER_##options ErrorInfo *e, int index) \
+	{ \
+		return check_kind(id, STEP_##step, index, 0, e); \
+	} \
+	int WorkerEnhancementsGet##step##Result(int id, PARAMETER_##results ErrorInfo *e, int index) \
+	{ \
+		return check_kind(id, STEP_##step, index, 1, e); \
+	}
+
+STEPS(QUEUE_CALLS)
+
+int WorkerEnhancementsGetOptionType(int id, ErrorInfo *e, int index, int *kind)
+{
+	return find_kind(id, index, 0, kind, e);
+}
+
+int WorkerEnhancementsGetResultType(int id, ErrorInfo *e, int index, int *kind)
+{
+	return find_kind(id, index, 1, kind, e);
+}
+
+int WorkerEnhancementsGetCount(int id, ErrorInfo *e, int *count)
+{
+	Engine *engine;
+	int status = check_engine(id, &engine, e);
+	if (!status)
+		*count = engine->stepCount;
+	return status;
+}
+
+int WorkerEnhancementsGetResultsCount(int id, ErrorInfo *e, int *count)
+{
+	Engine *engine;
+	int status = check_engine(id, &engine, e);
+	if (!status)
+		*count = engine->resultCount;
+	return status;
+}
+
+int WorkerEnhancementsRemove(int id, ErrorInfo *e, int index)
+{
+	int kind;
+	int status = find_kind(id, index, 0, &kind, e);
+	if (status)
+		return status;
+	Engine *engine = find_engine(id);
+	memmove(&engine->steps[index], &engine->steps[index + 1],
+		sizeof(int) * (--engine->stepCount - index));
+	return 0;
+}
+
+int WorkerEnhancementsClear(int id, ErrorInfo *e)
+{
+	Engine *engine;
+	int status = check_engine(id, &engine, e);
+	if (!status)
+		engine->stepCount = 0;
+	return status;
+}
+
+/* Runs the steps in order, as the single operations do, and records one result a step. */
+int WorkerExecuteEnhancements(int id, intptr_t *hdib, ErrorInfo *e)
+{
+	int status = image_operation(id, hdib, e);
+	if (status)
+		return status;
+	Engine *engine = find_engine(id);
+	memcpy(engine->results, engine->steps, sizeof(int) * engine->stepCount);
+	engine->resultCount = engine->stepCount;
+	return 0;
+}
+
+/* The queue as text: the steps' kinds in decimal, joined by commas. */
+int WorkerWriteToStream(int id, ErrorInfo *e, uint16_t **stream)
+{
+	char text[MAX_STEPS * 3 + 1] = "";
+	int n = 0;
+	Engine *engine;
+	if (check_engine(id, &engine, e))
+		return ERR_ENGINE;
+	for (int i = 0; i < engine->stepCount; i++)
+		n += sprintf(text + n, i ? ",%d" : "%d", engine->steps[i]);
+	for (int i = 0; i <= n; i++)
+		engine->stream[i] = (unsigned char)text[i];
+	*stream = engine->stream;
+	return 0;
+}
+
+int WorkerReadFromStream(int id, ErrorInfo *e, const uint16_t *stream)
+{
+	int steps[MAX_STEPS], count = 0;
+	Engine *engine;
+	if (check_engine(id, &engine, e))
+		return ERR_ENGINE;
+	for (const uint16_t *c = stream; c && *c;) {
+		int kind = 0, digits = 0;
+		for (; *c >= '0' && *c <= '9' && digits < 2; c++, digits++)
+			kind = kind * 10 + (*c - '0');
+		if (!digits || kind >= STEP_KINDS || count == MAX_STEPS || (*c == ',' ? !*++c : *c))
+			return fail(e, ERR_STREAM, "The stream is not a list of steps.");
+		steps[count++] = kind;
+	}
+	memcpy(engine->steps, steps, sizeof(int) * count);
+	engine->stepCount = count;
+	return 0;
 }
