@@ -4,6 +4,7 @@ using DorreVik.WinForms.Loader;
 using DorreVik.WinForms.ScanFix5;
 using Xunit;
 
+// The loader tests remove the placed module that the other tests load: run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ScanFix5.Tests
