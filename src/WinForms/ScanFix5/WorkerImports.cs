@@ -1051,19 +1051,19 @@ namespace DorreVik.WinForms.ScanFix5
         [DllImport(WORKERDLLNAME, EntryPoint = "WorkerEnhancementsGetRemoveBlobsResult")]
         internal static extern int WorkerEnhancementsGetRemoveBlobsResult(
             int dwID,
-            [In][Out]BlobRemovalResults options,
+            [In][Out]BlobRemovalResults Results,
             [In][Out]ErrorInfo info, Int32 Index);
 
         [DllImport(WORKERDLLNAME, EntryPoint = "WorkerEnhancementsGetRemoveDotShadingResult")]
         internal static extern int WorkerEnhancementsGetRemoveDotShadingResult(
             int dwID,
-            [In][Out]DotShadingRemovalResults options,
+            [In][Out]DotShadingRemovalResults Results,
             [In][Out]ErrorInfo info, Int32 Index);
 
         [DllImport(WORKERDLLNAME, EntryPoint = "WorkerEnhancementsGetRemoveInverseTextResult")]
         internal static extern int WorkerEnhancementsGetRemoveInverseTextResult(
             int dwID,
-            [In][Out]InverseTextResults options,
+            [In][Out]InverseTextResults Results,
             [In][Out]ErrorInfo info, Int32 Index);
 
         [DllImport(WORKERDLLNAME, EntryPoint = "WorkerEnhancementsGetRescaleResult")]
