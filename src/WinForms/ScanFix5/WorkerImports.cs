@@ -1127,14 +1127,11 @@ namespace DorreVik.WinForms.ScanFix5
         /// </summary>
         private static String GetWorkerDllResourceName()
         {
-            String dllName = WORKERDLLNAME;
-
             //the resource will actually be an ssm file
-            dllName = WORKERDLLNAME.Replace(".dll", ".ssm");
+            String dllName = WORKERDLLNAME.Replace(".dll", ".ssm");
 
             //the namespace x-ref the folder structure in visual studio
-            String nameSpaceName = TOPLEVELNAMESPACE + "." + dllName;
-            return nameSpaceName;
+            return TOPLEVELNAMESPACE + "." + dllName;
         }
         
         /// <summary>
@@ -1156,7 +1153,7 @@ namespace DorreVik.WinForms.ScanFix5
                 {
                     if (!workerDllLoaded)
                     {
-                        //Caller MUST release loaderLoader resource.
+                        //Caller MUST release workerLoader resource.
                         workerLoader = new WorkerLoader();
                         workerLoader.WorkerLoaderInitialize
                             (GetWorkerDllName(),
